@@ -1,9 +1,23 @@
 using System;
+using System.IO;
+using System.Text;
 using Daltatra.CodeServices.Common.IO;
+using Daltatra.CodeServices.Compression;
 
 // A short tour of the library, as a caller would use it.
 using (var handle = RecyclableMemoryStreamManager.Instance.GetStream("example"))
 {
     handle.Stream.Write(new byte[] { 1, 2, 3 }, 0, 3);
     Console.WriteLine($"Pooled stream {handle.Id} tagged '{handle.Tag}' holds {handle.Stream.Length} bytes");
+}
+
+var text = Encoding.UTF8.GetBytes(new string('a', 1000) + "daltatra");
+foreach (AbstractCompressor compressor in new AbstractCompressor[] { new ZlibCompressor(), new LZ4Compressor() })
+{
+    var compressed = new MemoryStream();
+    compressor.Compress(new MemoryStream(text), compressed);
+    var decompressed = new MemoryStream();
+    compressed.Position = 0;
+    compressor.Decompress(compressed, decompressed);
+    Console.WriteLine($"{compressor.GetType().Name}: {text.Length} bytes -> {compressed.Length} -> {decompressed.Length}");
 }
