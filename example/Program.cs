@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using Daltatra.CodeServices.Common.IO;
 using Daltatra.CodeServices.Compression;
+using Daltatra.CodeServices.Security.PasswordHashing;
 
 // A short tour of the library, as a caller would use it.
 using (var handle = RecyclableMemoryStreamManager.Instance.GetStream("example"))
@@ -21,3 +22,7 @@ foreach (AbstractCompressor compressor in new AbstractCompressor[] { new ZlibCom
     compressor.Decompress(compressed, decompressed);
     Console.WriteLine($"{compressor.GetType().Name}: {text.Length} bytes -> {compressed.Length} -> {decompressed.Length}");
 }
+
+var hasher = new Pbkdf2PasswordHasher();
+var hashedPassword = hasher.HashPassword("correct horse");
+Console.WriteLine($"Right password: {hasher.VerifyHashedPassword(hashedPassword, "correct horse")}, wrong one: {hasher.VerifyHashedPassword(hashedPassword, "battery staple")}");

@@ -54,12 +54,12 @@ namespace Daltatra.CodeServices.Security.PasswordHashing
 			// stored value at the salt length.
 			Array.Resize(ref b, b.Length + hash.Length);
 			Array.Copy(hash, 0, b, pdk.Salt.Length, hash.Length);
-			return Encoding.Default.GetString(b);
+			return Encoding.GetEncoding(28591).GetString(b);
 		}
 
 		protected override Microsoft.AspNet.Identity.PasswordVerificationResult VerifyHashedPasswordInternal(string hashedPassword, string providedPassword)
 		{
-			var passwordBinary = Encoding.Default.GetBytes(hashedPassword);
+			var passwordBinary = Encoding.GetEncoding(28591).GetBytes(hashedPassword);
 			// A stored value whose length is not exactly salt plus hash length is rejected with an
 			// exception rather than reported as Failed.
 			Raise<ArgumentException>.If(passwordBinary.Length != _saltBitCount + _hashBitCount);
