@@ -4,6 +4,7 @@ using System.Text;
 using Daltatra.CodeServices.Common.IO;
 using Daltatra.CodeServices.Compression;
 using Daltatra.CodeServices.Security.PasswordHashing;
+using Daltatra.CodeServices.Serialization;
 
 // A short tour of the library, as a caller would use it.
 using (var handle = RecyclableMemoryStreamManager.Instance.GetStream("example"))
@@ -26,3 +27,17 @@ foreach (AbstractCompressor compressor in new AbstractCompressor[] { new ZlibCom
 var hasher = new Pbkdf2PasswordHasher();
 var hashedPassword = hasher.HashPassword("correct horse");
 Console.WriteLine($"Right password: {hasher.VerifyHashedPassword(hashedPassword, "correct horse")}, wrong one: {hasher.VerifyHashedPassword(hashedPassword, "battery staple")}");
+
+var point = new Point { X = 3, Y = 4, Label = "corner" };
+var xml = point.ToXmlString(new XmlSerializerSettings { RootName = "Point" });
+Console.WriteLine(xml);
+var serializer = new XmlSerializer();
+Console.WriteLine($"Read back: {serializer.DeserializeFromBytes<Point>(serializer.SerializeToBytes(point))}");
+
+/// <summary>A plain object to serialize.</summary>
+public record Point
+{
+    public int X { get; set; }
+    public int Y { get; set; }
+    public string Label { get; set; }
+}
