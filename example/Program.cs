@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using Daltatra.CodeServices.Common.IO;
 using Daltatra.CodeServices.Compression;
+using Daltatra.CodeServices.MessageQueue;
 using Daltatra.CodeServices.Security.PasswordHashing;
 using Daltatra.CodeServices.Serialization;
 
@@ -33,6 +34,15 @@ var xml = point.ToXmlString(new XmlSerializerSettings { RootName = "Point" });
 Console.WriteLine(xml);
 var serializer = new XmlSerializer();
 Console.WriteLine($"Read back: {serializer.DeserializeFromBytes<Point>(serializer.SerializeToBytes(point))}");
+
+// Needs the RabbitMQ broker running on this machine (see README.md).
+var queue = new RabbitMessageQueue(new Common.Logging.Simple.NoOpLogger());
+queue.PublishTo("example", point);
+using (var message = queue.ConsumeFrom<Point>("example"))
+{
+    Console.WriteLine($"Consumed from the queue: {message.Body}");
+    message.Accept();
+}
 
 /// <summary>A plain object to serialize.</summary>
 public record Point

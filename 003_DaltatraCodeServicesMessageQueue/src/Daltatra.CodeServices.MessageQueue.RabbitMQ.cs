@@ -1,6 +1,6 @@
 using Common.Logging;
-using PommaLabs.CodeServices.Common;
-using PommaLabs.CodeServices.Serialization;
+using Daltatra.CodeServices.Common;
+using Daltatra.CodeServices.Serialization;
 using PommaLabs.Thrower;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;
