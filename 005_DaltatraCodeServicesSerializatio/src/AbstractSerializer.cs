@@ -21,7 +21,7 @@ namespace Daltatra.CodeServices.Serialization {
         /// </summary>
         /// <param name="settings">Settings, checked by <see cref="CheckSettings"/>.</param>
         /// <param name="memoryStreamPool">
-        ///   Memory steam pool. If null, a default instance will be used.
+        ///   Memory stream pool. If null, a default instance will be used.
         /// </param>
         protected AbstractSerializer(TSettings settings, IObjectPool<PooledMemoryStream> memoryStreamPool) {
             Settings = CheckSettings(settings);

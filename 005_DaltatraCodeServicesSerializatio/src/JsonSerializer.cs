@@ -21,7 +21,7 @@ namespace Daltatra.CodeServices.Serialization {
         ///   Settings to be used. If null, default settings will be used.
         /// </param>
         /// <param name="memoryStreamPool">
-        ///   Memory steam pool. If null, a default instance will be used.
+        ///   Memory stream pool. If null, a default instance will be used.
         /// </param>
         public JsonSerializer(JsonSerializerSettings settings, IObjectPool<PooledMemoryStream> memoryStreamPool) : base(settings, memoryStreamPool) {
         }
