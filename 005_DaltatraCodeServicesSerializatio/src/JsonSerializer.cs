@@ -9,7 +9,6 @@ namespace Daltatra.CodeServices.Serialization {
     /// <summary>
     ///   JSON serializer, handing the work on to Newtonsoft.Json.
     /// </summary>
-    [CLSCompliant(false)]
     public sealed class JsonSerializer : AbstractSerializer<JsonSerializerSettings, Newtonsoft.Json.JsonSerializer> {
 
         private Newtonsoft.Json.JsonSerializer _jsonSerializer;
