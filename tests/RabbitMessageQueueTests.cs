@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using Common.Logging.Simple;
 using Daltatra.CodeServices.MessageQueue;
+using RabbitMQ.Client;
 using Xunit;
 
 namespace Daltatra.CodeServices.Tests
@@ -40,6 +41,27 @@ namespace Daltatra.CodeServices.Tests
             var stopwatch = Stopwatch.StartNew();
             Assert.False(_queue.ConsumeFrom<Note>(queueName, MessageQueueConsumeOptions.NonBlocking).HasValue);
             Assert.InRange(stopwatch.ElapsedMilliseconds, 400, 3000);
+        }
+
+        [Fact]
+        public void ABodyThatFailsToDeserializeGoesBackOnTheQueue()
+        {
+            var queueName = "test-bad-body-" + Guid.NewGuid();
+            _queue.PublishTo(queueName, "plain text");
+            Assert.ThrowsAny<Exception>(() => _queue.ConsumeFrom<Note>(queueName));
+            var again = _queue.ConsumeFrom<string>(queueName, MessageQueueConsumeOptions.NonBlocking);
+            Assert.Equal("plain text", again.Value.Body);
+            again.Value.Accept();
+        }
+
+        [Fact]
+        public void DisposeClosesTheConnectionWhenItsChannelIsAlreadyClosed()
+        {
+            var connection = new ConnectionFactory().CreateConnection();
+            var channel = connection.CreateModel();
+            channel.Close();
+            new RabbitMessage<Note>(new Note("x"), connection, channel, 1, new NoOpLogger()).Dispose();
+            Assert.False(connection.IsOpen);
         }
     }
 }

@@ -113,38 +113,47 @@ namespace Daltatra.CodeServices.MessageQueue
                 };
             }
             // Not disposed here: on success the returned message takes ownership of this
-            // connection and channel.
+            // connection and channel; on failure they are closed before the exception goes on.
             var connection = ConnectionFactory.CreateConnection();
-            var channel = connection.CreateModel();
-            channel.QueueDeclare(queueName, QueueIsDurable, QueueIsExclusive, QueueAutoDeletes, QueueArguments);
-            // Prefetch of 1 keeps at most one unacknowledged message on this channel.
-            channel.BasicQos(0, 1, false);
-
-            var consumer = new QueueingBasicConsumer(channel);
-            // autoAck=false, so the message stays unacknowledged until Accept or Reject.
-            channel.BasicConsume(queueName, false, consumer);
-
-            channel.ConfirmSelect();
-
-            BasicDeliverEventArgs rabbitEvent;
-
-            if (queueReadOptions.HasFlag(MessageQueueConsumeOptions.NonBlocking))
+            try
             {
-                // Waits at most QueueWaitInMilliseconds, 500 ms; on timeout the connection is
-                // closed here because no message will own it.
-                if (consumer.Queue.Dequeue(QueueWaitInMilliseconds, out rabbitEvent) == false)
+                var channel = connection.CreateModel();
+                channel.QueueDeclare(queueName, QueueIsDurable, QueueIsExclusive, QueueAutoDeletes, QueueArguments);
+                // Prefetch of 1 keeps at most one unacknowledged message on this channel.
+                channel.BasicQos(0, 1, false);
+
+                var consumer = new QueueingBasicConsumer(channel);
+                // autoAck=false, so the message stays unacknowledged until Accept or Reject.
+                channel.BasicConsume(queueName, false, consumer);
+
+                channel.ConfirmSelect();
+
+                BasicDeliverEventArgs rabbitEvent;
+
+                if (queueReadOptions.HasFlag(MessageQueueConsumeOptions.NonBlocking))
                 {
-                    channel.Close();
-                    connection.Close();
-                    return Option.None<IMessage<TMsg>>();
+                    // Waits at most QueueWaitInMilliseconds, 500 ms; on timeout the connection is
+                    // closed here because no message will own it.
+                    if (consumer.Queue.Dequeue(QueueWaitInMilliseconds, out rabbitEvent) == false)
+                    {
+                        channel.Close();
+                        connection.Close();
+                        return Option.None<IMessage<TMsg>>();
+                    }
                 }
+                else
+                {
+                    // Blocks with no timeout until a message arrives.
+                    rabbitEvent = consumer.Queue.Dequeue();
+                }
+                return Option.Some<IMessage<TMsg>>(new RabbitMessage<TMsg>(JsonSerializer.DeserializeFromBytes<TMsg>(rabbitEvent.Body), connection, channel, rabbitEvent.DeliveryTag, _log));
             }
-            else
+            catch
             {
-                // Blocks with no timeout until a message arrives.
-                rabbitEvent = consumer.Queue.Dequeue();
+                // Closing the connection closes its channel too; Abort does not throw.
+                connection.Abort();
+                throw;
             }
-            return Option.Some<IMessage<TMsg>>(new RabbitMessage<TMsg>(JsonSerializer.DeserializeFromBytes<TMsg>(rabbitEvent.Body), connection, channel, rabbitEvent.DeliveryTag, _log));
         }
 
         /// <inheritdoc />

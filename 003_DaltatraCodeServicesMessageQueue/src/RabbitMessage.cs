@@ -79,7 +79,12 @@ namespace Daltatra.CodeServices.MessageQueue
             }
             finally
             {
-                // Set even on failure, so no later call retries the ack or nack.
+                // Set even on failure, so no later call retries the ack or nack; a connection that
+                // the early return or a failure left open is aborted first, which does not throw.
+                if (!_disposed)
+                {
+                    _connection?.Abort();
+                }
                 _disposed = true;
             }
         }
