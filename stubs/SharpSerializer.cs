@@ -1,7 +1,8 @@
 // Stand-in for the XML serializer Polenter.Serialization (SharpSerializer), which no registry serves here.
 // Only the members that this project uses. It writes an object as XML: a root element named by RootName
 // carrying the object's type name, one child element per public read-write property, simple values written
-// with the settings' culture, nested objects the same way, nulls marked. Collections are not supported.
+// with the settings' culture, byte arrays as Base64, nested objects the same way, nulls marked. Other
+// collections are not supported.
 
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,8 @@ namespace Polenter.Serialization
     /// </summary>
     public sealed class SharpSerializerXmlSettings
     {
+        public Base64FormattingOptions Base64FormattingOptions { get; set; }
+
         public CultureInfo Culture { get; set; } = CultureInfo.InvariantCulture;
 
         public Encoding Encoding { get; set; } = Encoding.UTF8;
@@ -70,7 +73,9 @@ namespace Polenter.Serialization
             var element = new XElement(name, new XAttribute("type", type.FullName + ", " + type.Assembly.GetName().Name));
             if (IsSimple(type))
             {
-                element.Value = value is DateTime dateTime ? dateTime.ToString("o", _settings.Culture) : Convert.ToString(value, _settings.Culture);
+                element.Value = value is DateTime dateTime ? dateTime.ToString("o", _settings.Culture)
+                    : value is byte[] bytes ? Convert.ToBase64String(bytes, _settings.Base64FormattingOptions)
+                    : Convert.ToString(value, _settings.Culture);
             }
             else
             {
@@ -94,6 +99,10 @@ namespace Polenter.Serialization
             {
                 return new Guid(element.Value);
             }
+            if (type == typeof(byte[]))
+            {
+                return Convert.FromBase64String(element.Value);
+            }
             if (type == typeof(DateTime))
             {
                 return DateTime.Parse(element.Value, _settings.Culture, DateTimeStyles.RoundtripKind);
@@ -116,7 +125,7 @@ namespace Polenter.Serialization
 
         private static bool IsSimple(Type type)
         {
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(Guid);
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(Guid) || type == typeof(byte[]);
         }
 
         private static IEnumerable<PropertyInfo> Properties(Type type)

@@ -18,7 +18,10 @@ namespace Daltatra.CodeServices.Serialization {
         }
 
         /// <inheritdoc cref="Polenter.Serialization.SharpSerializerXmlSettings.Base64FormattingOptions"/>
-        public Base64FormattingOptions Base64FormattingOptions { get; set; }
+        public Base64FormattingOptions Base64FormattingOptions {
+            get { return Inner.Base64FormattingOptions; }
+            set { Inner.Base64FormattingOptions = value; }
+        }
 
         /// <inheritdoc cref="Polenter.Serialization.SharpSerializerXmlSettings.Culture"/>
         public System.Globalization.CultureInfo Culture {
