@@ -1,34 +1,80 @@
-using CodeProject.ObjectPool;
+using System;
 using System.IO;
-using System.IO.Compression;
+using System.Threading.Tasks;
+using System.Runtime.CompilerServices;
 
 namespace Daltatra.CodeServices.Compression
 {
-    public sealed class LZ4Compressor : AbstractCompressor<LZ4.LZ4Stream, LZ4.LZ4Stream>
-    {
-        public LZ4Compressor(
-            IObjectPool<CodeProject.ObjectPool.Specialized.PooledMemoryStream> memoryStreamPool = null)
-            : base(memoryStreamPool)
-        { }
+	/// <summary>
+	/// LZ4 implementation of the shared compressor contract; every stream it builds isolates the
+	/// caller's stream, so disposing the LZ4 wrapper never closes the stream passed in.
+	/// </summary>
+	public sealed class LZ4Compressor : AbstractCompressor
+	{
+		#region Compression
 
-        public override bool CanCreateCompressionStream =>
-            true;
+		public override Boolean CanCreateCompressionStream
+		{
+			get { return true; }
+		}
 
-        /// <summary>
-        /// IsolateInnerStream keeps the backing stream open when this LZ4 stream is disposed, so
-        /// the caller still owns it and must close it; 1048576 bytes is the one-megabyte block
-        /// size.
-        /// </summary>
-        protected override LZ4.LZ4Stream CreateCompressionStreamInternal(Stream backingStream) =>
-            new LZ4.LZ4Stream(backingStream, CompressionMode.Compress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1048576);
+		protected override Stream CreateCompressionStreamInternal(Stream backingStream)
+		{
+			// The returned stream must be disposed by the caller to emit the last block, while the
+			// backing stream stays open.
+			return new LZ4.LZ4Stream(backingStream, System.IO.Compression.CompressionMode.Compress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024);
+		}
 
-        public override bool CanCreateDecompressionStream =>
-            true;
+		protected override void CompressInternal(Stream decompressedStream, Stream compressedStream)
+		{
+			// Disposal of the LZ4 wrapper is what flushes the final buffered block; writing
+			// without it would leave the compressed output truncated.
+			using (LZ4.LZ4Stream lz4Stream = new LZ4.LZ4Stream(compressedStream, System.IO.Compression.CompressionMode.Compress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024))
+			{
+				decompressedStream.CopyTo(lz4Stream);
+			}
+		}
 
-        /// <summary>
-        /// Decompression uses the same flags and block size as compression.
-        /// </summary>
-        protected override LZ4.LZ4Stream CreateDecompressionStreamInternal(Stream backingStream) =>
-            new LZ4.LZ4Stream(backingStream, CompressionMode.Decompress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1048576);
-    }
+		protected override async Task CompressAsyncInternal(Stream decompressedStream, Stream compressedStream)
+		{
+			using (LZ4.LZ4Stream lz4Stream = new LZ4.LZ4Stream(compressedStream, System.IO.Compression.CompressionMode.Compress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024))
+			{
+				await decompressedStream.CopyToAsync(lz4Stream).ConfigureAwait(false);
+			}
+		}
+
+		#endregion
+
+		#region Decompression
+
+		public override Boolean CanCreateDecompressionStream
+		{
+			get { return true; }
+		}
+
+		protected override Stream CreateDecompressionStreamInternal(Stream backingStream)
+		{
+			// Uses the same 1 MiB block size and isolation flag as compression, keeping both
+			// directions symmetric.
+			return new LZ4.LZ4Stream(backingStream, System.IO.Compression.CompressionMode.Decompress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024);
+		}
+
+		protected override void DecompressInternal(Stream compressedStream, Stream decompressedStream)
+		{
+			using (LZ4.LZ4Stream lz4Stream = new LZ4.LZ4Stream(compressedStream, System.IO.Compression.CompressionMode.Decompress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024))
+			{
+				lz4Stream.CopyTo(decompressedStream);
+			}
+		}
+
+		protected override async Task DecompressAsyncInternal(Stream compressedStream, Stream decompressedStream)
+		{
+			using (LZ4.LZ4Stream lz4Stream = new LZ4.LZ4Stream(compressedStream, System.IO.Compression.CompressionMode.Decompress, LZ4.LZ4StreamFlags.IsolateInnerStream, 1024 * 1024))
+			{
+				await lz4Stream.CopyToAsync(decompressedStream).ConfigureAwait(false);
+			}
+		}
+
+		#endregion
+	}
 }
