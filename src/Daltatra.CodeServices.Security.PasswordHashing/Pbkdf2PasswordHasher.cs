@@ -47,14 +47,14 @@ namespace Daltatra.CodeServices.Security.PasswordHashing
 
 		protected override string HashPasswordInternal(string password)
 		{
-			var pdk = new PBKDF2(password, _saltBitCount, _iterationCount);
-			var hash = pdk.GetBytes(_hashBitCount);
-			var b = pdk.Salt;
+			var pbkdf2 = new PBKDF2(password, _saltBitCount, _iterationCount);
+			var hash = pbkdf2.GetBytes(_hashBitCount);
+			var saltAndHash = pbkdf2.Salt;
 			// The salt goes first and the hash is appended after it, so verification can split the
 			// stored value at the salt length.
-			Array.Resize(ref b, b.Length + hash.Length);
-			Array.Copy(hash, 0, b, pdk.Salt.Length, hash.Length);
-			return Encoding.GetEncoding(28591).GetString(b);
+			Array.Resize(ref saltAndHash, saltAndHash.Length + hash.Length);
+			Array.Copy(hash, 0, saltAndHash, pbkdf2.Salt.Length, hash.Length);
+			return Encoding.GetEncoding(28591).GetString(saltAndHash);
 		}
 
 		protected override Microsoft.AspNet.Identity.PasswordVerificationResult VerifyHashedPasswordInternal(string hashedPassword, string providedPassword)
@@ -71,9 +71,9 @@ namespace Daltatra.CodeServices.Security.PasswordHashing
 
 			// The same salt and this instance's iteration count are reused, so hashes stored under
 			// a different iteration count or sizes will not verify.
-			var pdk = new PBKDF2(providedPassword, salt, _iterationCount);
-			var input = pdk.GetBytes(_hashBitCount);
-			if (!hash.SequenceEqual(input))
+			var pbkdf2 = new PBKDF2(providedPassword, salt, _iterationCount);
+			var providedHash = pbkdf2.GetBytes(_hashBitCount);
+			if (!hash.SequenceEqual(providedHash))
 			{
 				return Microsoft.AspNet.Identity.PasswordVerificationResult.Failed;
 			}
