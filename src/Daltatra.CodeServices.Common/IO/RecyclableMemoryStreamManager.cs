@@ -17,7 +17,7 @@ namespace Daltatra.CodeServices.Common.IO {
 		/// the pool itself assigns; if a library build lacks that field this is null and every
 		/// GetStream throws.
 		/// </summary>
-		private readonly FieldInfo StreamId = typeof(RecyclableMemoryStream).GetField("id", BindingFlags.NonPublic | BindingFlags.Instance);
+		private readonly FieldInfo StreamIdField = typeof(RecyclableMemoryStream).GetField("id", BindingFlags.NonPublic | BindingFlags.Instance);
 
 		private sealed class Handle : IMemoryStreamHandle {
 			private bool _disposed;
@@ -52,7 +52,7 @@ namespace Daltatra.CodeServices.Common.IO {
 
 		public IMemoryStreamHandle GetStream(string tag) {
 			var stream = _innerManager.GetStream(tag);
-			var id = (Guid)StreamId.GetValue(stream);
+			var id = (Guid)StreamIdField.GetValue(stream);
 			return new Handle(tag, id, stream);
 		}
 
@@ -60,13 +60,13 @@ namespace Daltatra.CodeServices.Common.IO {
 			// Copies all of buffer into a pooled stream; a null buffer throws before any stream is
 			// taken.
 			var stream = _innerManager.GetStream(tag, buffer, 0, buffer.Length);
-			var id = (Guid)StreamId.GetValue(stream);
+			var id = (Guid)StreamIdField.GetValue(stream);
 			return new Handle(tag, id, stream);
 		}
 
 		public IMemoryStreamHandle GetStream(string tag, int capacity) {
 			var stream = _innerManager.GetStream(tag, capacity);
-			var id = (Guid)StreamId.GetValue(stream);
+			var id = (Guid)StreamIdField.GetValue(stream);
 			return new Handle(tag, id, stream);
 		}
 	}
