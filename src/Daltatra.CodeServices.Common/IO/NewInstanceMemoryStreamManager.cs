@@ -20,8 +20,7 @@ namespace Daltatra.CodeServices.Common.IO
         public IMemoryStreamHandle GetStream(string tag)
         {
             // Every request gets its own unpooled stream, so handles never share memory.
-            var ms = new MemoryStream();
-            return new Handle(tag, ms);
+            return new Handle(tag, new MemoryStream());
         }
 
         /// <summary>
@@ -34,8 +33,7 @@ namespace Daltatra.CodeServices.Common.IO
             // The stream wraps the caller's array without copying: writes go straight into it,
             // length is fixed at buffer.Length and cannot grow, and a null buffer throws
             // ArgumentNullException.
-            var ms = new MemoryStream(buffer, writable: true);
-            return new Handle(tag, ms);
+            return new Handle(tag, new MemoryStream(buffer, writable: true));
         }
 
         /// <summary>Generate a new <see cref="MemoryStream"/> object with the given capacity.</summary>
@@ -45,8 +43,7 @@ namespace Daltatra.CodeServices.Common.IO
         {
             // Capacity only presizes the buffer; the stream still starts at length 0 and grows
             // past it, and a negative value throws ArgumentOutOfRangeException.
-            var ms = new MemoryStream(capacity);
-            return new Handle(tag, ms);
+            return new Handle(tag, new MemoryStream(capacity));
         }
 
         /// <summary>
